@@ -1,0 +1,6 @@
+namespace Valravia.PELNELIX.NRemedy
+{
+    class SQLARLoginContextSerializerProvider
+    {
+    }
+}
