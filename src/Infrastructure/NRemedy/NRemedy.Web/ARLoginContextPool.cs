@@ -215,6 +215,17 @@ namespace Valravia.PELNELIX.NRemedy
             }
         }
     }
+    public class ARLoginContextAndLastUsedTime : ICleanUpper
+    {
+        public DateTime LastUsedTime { get; set; }
+
+        public ARLoginContext LogInContext { get; set; }
+
+        public void Dispose()
+        {
+            LogInContext.Dispose();
+        }
+    }
     public class ARLoginContextSerializer
     {
         public string Server { get; set; }
