@@ -23,8 +23,6 @@ namespace Valravia.PELNELIX.NRemedy
             var sc = new CleanUpThread(this, _sleepTime);
             Thread t1 = new Thread(sc.run);
             t1.Start();
-
-            NRemeyWebGlobal.Start();
         }
         ~ARLoginContextPool()
         {
@@ -40,6 +38,7 @@ namespace Valravia.PELNELIX.NRemedy
                         if (_instance == null)
                         {
                             _instance = new ARLoginContextPool();
+                            NRemeyWebGlobal.Start();
 
                         }
                 return _instance;
