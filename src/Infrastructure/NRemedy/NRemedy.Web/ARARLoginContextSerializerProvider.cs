@@ -27,6 +27,7 @@ namespace Valravia.PELNELIX.NRemedy
                         ARServerCacheForm.CreateEntry(new PELNELIX_IISServerARServerCacheModel
                                                               {
                                                                   IISServerHostName = IISServer_HostName,
+                                                                  Is_Delete = 0,
                                                                   ARServer = ar.Server,
                                                                   User = ar.User,
                                                                   Password = ar.Password,
