@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using BMC.ARSystem;
 using Valravia.PELNELIX.NRemedy;
 using Xunit;
@@ -26,6 +27,27 @@ namespace NRemedy.Web.Tests
             return new ARARLoginContextSerializerProvider { ARServer = server, AdminName = "Demo", AdminPassword = "" };
         }
 
+        // Runs each action on a thread of its own, round after round, every round started together
+        private static void RunTogether(int rounds, params Action<int>[] actions)
+        {
+            var barrier = new Barrier(actions.Length);
+            Task.WaitAll(actions.Select(action => Task.Factory.StartNew(() =>
+            {
+                try
+                {
+                    for (var i = 0; i < rounds; i++)
+                    {
+                        barrier.SignalAndWait();
+                        action(i);
+                    }
+                }
+                finally
+                {
+                    barrier.RemoveParticipant();
+                }
+            }, TaskCreationOptions.LongRunning)).ToArray());
+        }
+
         [Fact]
         public void J1_ServerPool_SameKeySameHandle_DropsLeastRecentlyUsed_CleansIdle()
         {
@@ -47,6 +69,31 @@ namespace NRemedy.Web.Tests
             factory.Clean();
             Assert.False(factory.ContainsKey("a"));
             Assert.False(factory.ContainsKey("c"));
+        }
+
+        [Fact]
+        public void J1_ServerPool_ConcurrentGets_GiveThePooledHandle()
+        {
+            var factory = ARServerFactoryWithPool.Instance;
+            factory.PoolSize = 40;
+            factory.ExpirationTime = 1800000;
+            var got = new IARServer[2, 50000];
+            RunTogether(50000, i => got[0, i] = factory.GetARServer("new" + i), i => got[1, i] = factory.GetARServer("new" + i));
+            for (var i = 0; i < 50000; i++)
+            {
+                Assert.NotNull(got[0, i]);
+                Assert.Same(got[0, i], got[1, i]);
+            }
+
+            factory.ExpirationTime = 0;
+            try
+            {
+                RunTogether(300000, i => Assert.NotNull(factory.GetARServer("busy")), i => factory.Clean());
+            }
+            finally
+            {
+                factory.ExpirationTime = 1800000;
+            }
         }
 
         [Fact]
@@ -89,6 +136,34 @@ namespace NRemedy.Web.Tests
             finally
             {
                 pool.PoolSize = 0;
+                pool.ExpirationTime = 7200000;
+            }
+        }
+
+        [Fact]
+        public void J2_SessionPool_GetWhileCleaning_GivesTheSessionOrInvalidOperation()
+        {
+            var pool = ARLoginContextPool.Instance;
+            pool.ExpirationTime = 0;
+            try
+            {
+                RunTogether(300000, i =>
+                {
+                    try
+                    {
+                        Assert.Equal("busy", pool.GetLoginContext("busy").User);
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                }, i =>
+                {
+                    pool.Add("busy", new ARLoginContext(ARServerName, "busy", "pw"));
+                    pool.Clean();
+                });
+            }
+            finally
+            {
                 pool.ExpirationTime = 7200000;
             }
         }

@@ -67,10 +67,11 @@ namespace Valravia.PELNELIX.NRemedy
             }
             if (remove)
             {
-                foreach (var key in keysToRemove)
-                {
-                    items.Remove(key);
-                }
+                lock (items)
+                    foreach (var key in keysToRemove)
+                    {
+                        items.Remove(key);
+                    }
             }
             return result;
         }
@@ -141,22 +142,24 @@ namespace Valravia.PELNELIX.NRemedy
 
         public ARLoginContext GetLoginContext(string key)
         {
-            if (items.ContainsKey(key))
-            {
-                var item = items[key];
-                item.LastUsedTime = DateTime.Now;
-                return item.LogInContext;
-            }
-            else
-            {
-                logger.Error("The ARLoginContext pool don't have the Key: " + key + items.Count + "    " + items.Keys);
-                throw new InvalidOperationException("The ARLoginContext pool don't have the Key: " + key);
-            }
+            lock (items)
+                if (items.ContainsKey(key))
+                {
+                    var item = items[key];
+                    item.LastUsedTime = DateTime.Now;
+                    return item.LogInContext;
+                }
+                else
+                {
+                    logger.Error("The ARLoginContext pool don't have the Key: " + key + items.Count + "    " + items.Keys);
+                    throw new InvalidOperationException("The ARLoginContext pool don't have the Key: " + key);
+                }
         }
 
         public bool ContainsKey(string key)
         {
-            return items.ContainsKey(key);
+            lock (items)
+                return items.ContainsKey(key);
         }
 
         #region 属性

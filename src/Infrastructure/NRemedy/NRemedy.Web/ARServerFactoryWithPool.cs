@@ -109,31 +109,33 @@ namespace Valravia.PELNELIX.NRemedy
         {
             logger.Info("Get :" + key);
 
-            if (items.ContainsKey(key))
-            {
-                var result = items[key];
-                result.LastUsedTime = DateTime.Now;
-                return result.ARServer;
-            }
-            else
-            {
-                lock (items)
+            lock (items)
+                if (items.ContainsKey(key))
                 {
-                    if (!items.ContainsKey(key))
+                    var result = items[key];
+                    result.LastUsedTime = DateTime.Now;
+                    return result.ARServer;
+                }
+                else
+                {
+                    lock (items)
                     {
-                        var result = new ARServer();
-                        Add(key, result);
-                        return result;
+                        if (!items.ContainsKey(key))
+                        {
+                            var result = new ARServer();
+                            Add(key, result);
+                            return result;
+                        }
                     }
                 }
-            }
 
             return null;
         }
 
         public bool ContainsKey(string key)
         {
-            return items.ContainsKey(key);
+            lock (items)
+                return items.ContainsKey(key);
         }
 
         #region 属性
