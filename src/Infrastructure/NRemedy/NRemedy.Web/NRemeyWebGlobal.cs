@@ -12,7 +12,7 @@ namespace Valravia.PELNELIX.NRemedy
         {
             if (Provider == null)
                 throw new ArgumentNullException("Provider");
-            ARLoginContextPool.Instance.InitContextPoolFromSerializer(Provider.ReturnAndRemoveAll()); ;
+            ARLoginContextPool.Instance.InitContextPoolFromSerializer(Provider.ReturnAndRemoveAll());
         }
         public static void End()
         {
