@@ -173,7 +173,7 @@ namespace Valravia.PELNELIX.NRemedy
                 OnPropertyChanged(Status_Name);
             }
         }
-        private PELNELIX_IISServerARServerCacheModel.Status_Enum _Status = (Status_Enum)System.Enum.ToObject(typeof(Status_Enum), -1);
+        private PELNELIX_IISServerARServerCacheModel.Status_Enum _Status = Status_Enum.NoValue;
 
 		/// <summary>
 		/// ID为8的Field
