@@ -118,18 +118,10 @@ namespace Valravia.PELNELIX.NRemedy
                 }
                 else
                 {
-                    lock (items)
-                    {
-                        if (!items.ContainsKey(key))
-                        {
-                            var result = new ARServer();
-                            Add(key, result);
-                            return result;
-                        }
-                    }
+                    var result = new ARServer();
+                    Add(key, result);
+                    return result;
                 }
-
-            return null;
         }
 
         public bool ContainsKey(string key)
