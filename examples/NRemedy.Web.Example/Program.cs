@@ -27,39 +27,39 @@ namespace NRemedy.Web.Example
                 .ToDictionary(f => (uint)f.GetValue(null), f => (string)model.GetField(f.Name.Replace("_ID", "_Name")).GetValue(null)));
             NRemeyWebGlobal.Provider = new ARARLoginContextSerializerProvider { ARServer = server, AdminName = "Demo", AdminPassword = "" };
 
-            // 2. J1: pooled AR server handles
+            // 2. Pooled AR server handles
             var factory = ARServerFactoryWithPool.Instance;
             factory.PoolSize = 2;
             var first = factory.GetARServer("a");
             factory.GetARServer("b");
-            Console.WriteLine("J1: GetARServer(\"a\") again gives the same handle: " + (factory.GetARServer("a") == first));
+            Console.WriteLine("Server pool: GetARServer(\"a\") again gives the same handle: " + (factory.GetARServer("a") == first));
             factory.GetARServer("c");
-            Console.WriteLine("J1: pooled keys after a, b, a, c with PoolSize 2: "
+            Console.WriteLine("Server pool: pooled keys after a, b, a, c with PoolSize 2: "
                 + string.Join(", ", new[] { "a", "b", "c" }.Where(factory.ContainsKey)));
 
-            // 3. J2: pool of logged-in sessions
+            // 3. Pool of logged-in sessions
             var pool = ARLoginContextPool.Instance;
             foreach (var login in logins)
                 pool.Add(login[0], new ARLoginContext(server, login[0], login[1]));
             foreach (var login in logins)
-                Console.WriteLine("J2: GetLoginContext(\"" + login[0] + "\").User = " + pool.GetLoginContext(login[0]).User);
+                Console.WriteLine("Session pool: GetLoginContext(\"" + login[0] + "\").User = " + pool.GetLoginContext(login[0]).User);
             try
             {
                 pool.GetLoginContext("nobody");
             }
             catch (InvalidOperationException ex)
             {
-                Console.WriteLine("J2: GetLoginContext(\"nobody\"): " + ex.Message);
+                Console.WriteLine("Session pool: GetLoginContext(\"nobody\"): " + ex.Message);
             }
 
-            // 4. J3 and J4: Application_End saves the sessions to the AR form, the next Application_Start restores them
+            // 4. Application_End saves the sessions to the AR form, the next Application_Start restores them
             NRemeyWebGlobal.End();
-            Console.WriteLine("J3: after End, pooled users: " + string.Join(", ", logins.Where(l => pool.ContainsKey(l[0])).Select(l => l[0])));
+            Console.WriteLine("Sessions: after End, pooled users: " + string.Join(", ", logins.Where(l => pool.ContainsKey(l[0])).Select(l => l[0])));
             using (var admin = new ARLoginContext(server, "Demo", ""))
                 foreach (var entry in new ARProxy<PELNELIX_IISServerARServerCacheModel>(admin).GetListEntry("'Is_Delete'=0", null))
-                    Console.WriteLine("J4: stored " + entry.RequestID + " host " + entry.IISServerHostName + " user " + entry.User + " password " + entry.Password);
+                    Console.WriteLine("AR form: stored " + entry.RequestID + " host " + entry.IISServerHostName + " user " + entry.User + " password " + entry.Password);
             NRemeyWebGlobal.Start();
-            Console.WriteLine("J3: after Start, pooled users: " + string.Join(", ", logins.Where(l => pool.ContainsKey(l[0])).Select(l => l[0])));
+            Console.WriteLine("Sessions: after Start, pooled users: " + string.Join(", ", logins.Where(l => pool.ContainsKey(l[0])).Select(l => l[0])));
             return 0;
         }
     }

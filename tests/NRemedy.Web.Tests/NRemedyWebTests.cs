@@ -9,11 +9,11 @@ using Xunit;
 namespace NRemedy.Web.Tests
 {
     // Both pools are process-wide singletons: all tests stand in this one class, so xunit runs them one at a time.
-    public class JobTests
+    public class NRemedyWebTests
     {
         private const string ARServerName = "test-arserver";
 
-        static JobTests()
+        static NRemedyWebTests()
         {
             NRemeyWebGlobal.Provider = Provider(ARServerName);
         }
@@ -49,7 +49,7 @@ namespace NRemedy.Web.Tests
         }
 
         [Fact]
-        public void J1_ServerPool_SameKeySameHandle_DropsLeastRecentlyUsed_CleansIdle()
+        public void ServerPool_SameKeySameHandle_DropsLeastRecentlyUsed_CleansIdle()
         {
             var factory = ARServerFactoryWithPool.Instance;
             factory.PoolSize = 2;
@@ -72,7 +72,7 @@ namespace NRemedy.Web.Tests
         }
 
         [Fact]
-        public void J1_ServerPool_ConcurrentGets_GiveThePooledHandle()
+        public void ServerPool_ConcurrentGets_GiveThePooledHandle()
         {
             var factory = ARServerFactoryWithPool.Instance;
             factory.PoolSize = 40;
@@ -97,21 +97,21 @@ namespace NRemedy.Web.Tests
         }
 
         [Fact]
-        public void J2_SessionPool_AddGetRemove()
+        public void SessionPool_AddGetRemove()
         {
             var pool = ARLoginContextPool.Instance;
-            var first = new ARLoginContext(ARServerName, "j2user", "pw");
-            pool.Add("j2user", first);
-            pool.Add("j2user", new ARLoginContext(ARServerName, "j2user", "other"));
-            Assert.Same(first, pool.GetLoginContext("j2user"));
+            var first = new ARLoginContext(ARServerName, "carol", "pw");
+            pool.Add("carol", first);
+            pool.Add("carol", new ARLoginContext(ARServerName, "carol", "other"));
+            Assert.Same(first, pool.GetLoginContext("carol"));
 
-            pool.Remove("j2user");
-            Assert.False(pool.ContainsKey("j2user"));
-            Assert.Throws<InvalidOperationException>(() => pool.GetLoginContext("j2user"));
+            pool.Remove("carol");
+            Assert.False(pool.ContainsKey("carol"));
+            Assert.Throws<InvalidOperationException>(() => pool.GetLoginContext("carol"));
         }
 
         [Fact]
-        public void J2_SessionPool_DropsLeastRecentlyUsed_CleansIdle()
+        public void SessionPool_DropsLeastRecentlyUsed_CleansIdle()
         {
             var pool = ARLoginContextPool.Instance;
             pool.PoolSize = 2;
@@ -141,7 +141,7 @@ namespace NRemedy.Web.Tests
         }
 
         [Fact]
-        public void J2_SessionPool_GetWhileCleaning_GivesTheSessionOrInvalidOperation()
+        public void SessionPool_GetWhileCleaning_GivesTheSessionOrInvalidOperation()
         {
             var pool = ARLoginContextPool.Instance;
             pool.ExpirationTime = 0;
@@ -169,7 +169,7 @@ namespace NRemedy.Web.Tests
         }
 
         [Fact]
-        public void J3_EndThenStart_BringsTheSessionsBack()
+        public void EndThenStart_BringsTheSessionsBack()
         {
             var pool = ARLoginContextPool.Instance;
             pool.Add("alice", new ARLoginContext(ARServerName, "alice", "secret"));
@@ -193,7 +193,7 @@ namespace NRemedy.Web.Tests
         }
 
         [Fact]
-        public void J3_WithoutProvider_Throws()
+        public void StartAndEnd_WithoutProvider_Throw()
         {
             var provider = NRemeyWebGlobal.Provider;
             NRemeyWebGlobal.Provider = null;
@@ -209,9 +209,9 @@ namespace NRemedy.Web.Tests
         }
 
         [Fact]
-        public void J4_ReturnAndRemoveAll_GivesEachSessionOnce_NullWithoutTheForm()
+        public void ReturnAndRemoveAll_GivesEachSessionOnce_NullWithoutTheForm()
         {
-            var provider = Provider("j4-arserver");
+            var provider = Provider("provider-arserver");
             provider.AddALL(new[] { new ARLoginContextSerializer { Server = "s", User = "u", Password = "p", Authentication = "a" } });
 
             var back = provider.ReturnAndRemoveAll().Single();
